@@ -1,0 +1,33 @@
+using System.Diagnostics;
+using System.IO;
+using Xunit;
+
+namespace CydaVia
+{
+    public class SelfTestTests
+    {
+        // The built program as its own process, with a home of its own.
+        [Fact]
+        public void SelfTestRunsTheEngineAndWritesWhatWasSaid()
+        {
+            string home = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(home);
+            string said = Path.Combine(home, "said.txt");
+            var psi = new ProcessStartInfo(typeof(Shell).Assembly.Location, "--self-test --keys cq --out \"" + said + "\"");
+            psi.UseShellExecute = false;
+            psi.EnvironmentVariables["HOME"] = home;
+            using (var p = Process.Start(psi))
+            {
+                Assert.True(p.WaitForExit(90000));
+                Assert.Equal(0, p.ExitCode);
+            }
+            string[] lines = File.ReadAllLines(said);
+            Assert.Equal("Engine stand-in", lines[0]);
+            Assert.Contains("What kind of realm do you play on?", lines);
+            Assert.Contains("  Normal", lines);
+            Assert.Contains("Connecting to an account is not part of the engine stand-in.", lines);
+            Assert.Equal("exit 0", lines[lines.Length - 1]);
+            Assert.Single(Directory.GetFiles(Path.Combine(home, ".local", "share", "CydaVia", "app"), "CopperCourier-*.exe"));
+        }
+    }
+}
