@@ -16,6 +16,7 @@ namespace CydaVia
             var psi = new ProcessStartInfo(typeof(Shell).Assembly.Location, "--self-test --keys cq --out \"" + said + "\"");
             psi.UseShellExecute = false;
             psi.EnvironmentVariables["HOME"] = home;
+            psi.EnvironmentVariables.Remove("XDG_DATA_HOME");
             using (var p = Process.Start(psi))
             {
                 Assert.True(p.WaitForExit(90000));
