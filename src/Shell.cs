@@ -625,6 +625,8 @@ namespace CydaVia
                 catch (Exception) { }
                 WriteOut(o, said, code);
             }
+            // The end of an engine killed here is still on its way and must not count again.
+            engine = null;
             try { tray.Visible = false; tray.Dispose(); }
             catch (Exception) { }
             // The version mark goes with the program.

@@ -1,5 +1,7 @@
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Windows.Forms;
 using Xunit;
 
 namespace CydaVia
@@ -29,6 +31,24 @@ namespace CydaVia
             Assert.Contains("Connecting to an account is not part of the engine stand-in.", lines);
             Assert.Equal("exit 0", lines[lines.Length - 1]);
             Assert.Single(Directory.GetFiles(Path.Combine(home, ".local", "share", "CydaVia", "app"), "CopperCourier-*.exe"));
+        }
+
+        [Fact]
+        public void SelfTestWithNoEndStopsWithNine()
+        {
+            string said = Path.GetTempFileName();
+            using (var t = new Tray("--self-test", "--out", said))
+            {
+                t.Said("Where is World of Warcraft?");
+                bool killed = false;
+                t.Get<Process>("engine").Exited += (s, e) => killed = true;
+                t.Get<Timer>("watchdog").Interval = 100;
+                Tray.Until(() => killed, "engine killed");
+                // The engine's end, posted before the flag was set, is handled here.
+                Application.DoEvents();
+                Assert.Equal(9, t.Shell.ExitCode);
+                Assert.Equal("self test: no end after a minute", File.ReadAllLines(said).Last());
+            }
         }
     }
 }
