@@ -12,8 +12,7 @@ namespace CydaVia
         [Fact]
         public void SelfTestRunsTheEngineAndWritesWhatWasSaid()
         {
-            string home = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-            Directory.CreateDirectory(home);
+            string home = Tray.NewHome();
             string said = Path.Combine(home, "said.txt");
             var psi = new ProcessStartInfo(typeof(Shell).Assembly.Location, "--self-test --keys cq --out \"" + said + "\"");
             psi.UseShellExecute = false;

@@ -33,16 +33,15 @@ namespace CydaVia.Stubs
                 Dictionary<string, object> msg = null;
                 try { msg = json.DeserializeObject(line) as Dictionary<string, object>; }
                 catch (Exception) { }
-                object key, answer;
-                if (msg != null && msg.TryGetValue("key", out key) && "c".Equals(key))
-                    Send("say", "Connecting to an account is not part of the engine stand-in.");
-                else if (msg != null && msg.TryGetValue("key", out key) && "q".Equals(key))
+                object key = null, answer = null;
+                if (msg != null) { msg.TryGetValue("key", out key); msg.TryGetValue("answer", out answer); }
+                if ("c".Equals(key)) Send("say", "Connecting to an account is not part of the engine stand-in.");
+                else if ("q".Equals(key))
                 {
                     Send("say", "The engine stand-in stops.");
                     return 0;
                 }
-                else if (msg != null && msg.TryGetValue("answer", out answer) && answer is Dictionary<string, object>)
-                    Answered((Dictionary<string, object>)answer);
+                else if (answer is Dictionary<string, object>) Answered((Dictionary<string, object>)answer);
                 else Console.Error.WriteLine("The engine stand-in cannot read: " + line);
             }
             return 0;
