@@ -70,7 +70,7 @@ namespace CydaVia
             catch (Exception) { }
         }
 
-        readonly System.Web.Script.Serialization.JavaScriptSerializer json = new System.Web.Script.Serialization.JavaScriptSerializer();
+        readonly JavaScriptSerializer json = new JavaScriptSerializer();
         readonly List<string> said = new List<string>();
 
         public Shell(Options options)
@@ -454,9 +454,9 @@ namespace CydaVia
 
         // Work on the window's own thread, and only if the window is still there: an engine
         // that ends at the very moment we quit must not reach a window being taken down.
-        void Post(System.Windows.Forms.MethodInvoker work)
+        void Post(MethodInvoker work)
         {
-            try { if (window.IsHandleCreated && !window.IsDisposed) window.BeginInvoke((Delegate)work); }
+            try { if (window.IsHandleCreated && !window.IsDisposed) window.BeginInvoke(work); }
             catch (Exception) { }
         }
 
