@@ -80,7 +80,6 @@ namespace CydaVia
             large = LoadIcon(SystemInformation.IconSize);
             window = new LogForm(large);
             IntPtr keep = window.Handle; // create the window's handle now, so closing it hides instead of quitting
-            GC.KeepAlive(keep);
 
             window.FormClosing += (s, e) =>
             {
@@ -150,15 +149,9 @@ namespace CydaVia
             // window's thread through Post; the thread never holds the process open.
             new System.Threading.Thread(() =>
             {
-                System.Windows.Forms.MethodInvoker back = null;
                 try
                 {
-                    while (quitAsked.WaitOne())
-                    {
-                        // The delegate is made once and reused for every signal.
-                        if (back == null) back = () => Quit();
-                        Post(back);
-                    }
+                    while (quitAsked.WaitOne()) Post(Quit);
                 }
                 catch (Exception) { }
             })
@@ -302,8 +295,7 @@ namespace CydaVia
                 keyTimer.Tick += (t2, e2) =>
                 {
                     if (keyAt >= o.Keys.Length) { keyTimer.Stop(); return; }
-                    string k = o.Keys.Substring(keyAt++, 1);
-                    Key(k);
+                    Key(o.Keys.Substring(keyAt++, 1));
                 };
                 keyTimer.Start();
             }
