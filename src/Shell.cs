@@ -292,7 +292,7 @@ namespace CydaVia
                 keysSent = true;
                 keyTimer = new System.Windows.Forms.Timer();
                 keyTimer.Interval = 200;
-                keyTimer.Tick += (t2, e2) =>
+                keyTimer.Tick += (sender, e) =>
                 {
                     if (keyAt >= o.Keys.Length) { keyTimer.Stop(); return; }
                     Key(o.Keys.Substring(keyAt++, 1));
@@ -365,7 +365,7 @@ namespace CydaVia
                     // Written to a ".part" file first and moved into place, so a write cut short
                     // never leaves a half engine under the real name.
                     string part = exe + ".part";
-                    using (var o = new FileStream(part, FileMode.Create, FileAccess.Write, FileShare.None)) s.CopyTo(o);
+                    using (var file = new FileStream(part, FileMode.Create, FileAccess.Write, FileShare.None)) s.CopyTo(file);
                     if (File.Exists(exe)) File.Delete(exe);
                     File.Move(part, exe);
                 }
@@ -512,11 +512,11 @@ namespace CydaVia
             }
             if (msg.TryGetValue("choose", out got))
             {
-                var say = got as Dictionary<string, object>;
-                if (say == null || !say.ContainsKey("id")) return;
-                string q = say.ContainsKey("q") ? Convert.ToString(say["q"]) : "";
+                var ask = got as Dictionary<string, object>;
+                if (ask == null || !ask.ContainsKey("id")) return;
+                string q = ask.ContainsKey("q") ? Convert.ToString(ask["q"]) : "";
                 var options = new List<string>();
-                object[] list = say.ContainsKey("options") ? say["options"] as object[] : null;
+                object[] list = ask.ContainsKey("options") ? ask["options"] as object[] : null;
                 if (list != null) foreach (var x in list) options.Add(Convert.ToString(x));
                 Say(q);
                 int picked = 0;
@@ -534,14 +534,14 @@ namespace CydaVia
                 }
                 // Echoed with two spaces so it stays out of the tooltip.
                 if (picked > 0) Say("  " + options[picked - 1]);
-                Answer(say["id"], picked > 0 ? picked.ToString() : "null");
+                Answer(ask["id"], picked > 0 ? picked.ToString() : "null");
                 return;
             }
             if (msg.TryGetValue("folder", out got))
             {
-                var say = got as Dictionary<string, object>;
-                if (say == null || !say.ContainsKey("id")) return;
-                string q = say.ContainsKey("q") ? Convert.ToString(say["q"]) : "";
+                var ask = got as Dictionary<string, object>;
+                if (ask == null || !ask.ContainsKey("id")) return;
+                string q = ask.ContainsKey("q") ? Convert.ToString(ask["q"]) : "";
                 Say(q);
                 string chosen = null;
                 if (!o.SelfTest)
@@ -554,7 +554,7 @@ namespace CydaVia
                         if (dlg.ShowDialog(window) == DialogResult.OK) chosen = dlg.SelectedPath;
                     }
                 }
-                Answer(say["id"], string.IsNullOrEmpty(chosen) ? "null" : JsonString(chosen));
+                Answer(ask["id"], string.IsNullOrEmpty(chosen) ? "null" : JsonString(chosen));
                 return;
             }
         }
