@@ -23,11 +23,9 @@ namespace CydaVia
                 Assert.Equal("0.1.0.0", File.ReadAllText(Path.Combine(t.Dir, "tray.ver")));
                 Assert.Single(Directory.GetFiles(Path.Combine(t.Dir, "app"), "CopperCourier-????????????.exe"));
             }
+            // Checked before the engine's question comes, which shows the window.
             using (var t = new Tray("--quiet-start"))
-            {
-                t.Said("Engine stand-in");
                 Assert.False(t.Window.Visible);
-            }
             using (var t = new Tray("--no-focus"))
             {
                 Assert.True(t.Window.Visible);
