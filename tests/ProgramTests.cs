@@ -26,7 +26,11 @@ namespace CydaVia
             int second = -1, third = -1;
             var newer = new Thread(() =>
             {
-                while (!File.Exists(ver)) Thread.Sleep(10);
+                // The older copy hears a quit only once its Shell holds the named event, after
+                // it wrote its version; one set before that is lost.
+                EventWaitHandle heard;
+                while (!EventWaitHandle.TryOpenExisting(Options.Parse(new string[0]).Instance() + "-quit", out heard)) Thread.Sleep(10);
+                heard.Dispose();
                 second = Tray.Run("--self-test", "--out", b);
                 File.WriteAllText(ver, "0.0.1");
                 third = Tray.Run("--self-test", "--engine", Path.Combine(home, "none.exe"), "--out", c);
